@@ -1,0 +1,9 @@
+ 
+namespace DustinHorne.Json.Examples
+{
+	public enum JNObjectType
+	{		
+	    BaseClass,
+	    SubClass
+	}
+}

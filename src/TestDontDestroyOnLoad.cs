@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class TestDontDestroyOnLoad : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Awake()
+    {
+        // Keeps this object alive across scene loads.
+        DontDestroyOnLoad(gameObject);
+    }
+}

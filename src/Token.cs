@@ -1,0 +1,19 @@
+public enum Token
+{
+	None,
+	Number,
+	Dice,
+	Zero,
+	Fudge,
+	Keep,
+	Plus,
+	Minus,
+	Multiply,
+	Divide,
+	Percent,
+	BeginGroup,
+	EndGroup,
+	Decimal,
+	Lowest,
+	Highest
+}

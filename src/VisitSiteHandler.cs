@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class VisitSiteHandler : MonoBehaviour {
+
+	public	VisitSiteHandler() {
+	}
+
+	public	void OnClick() {
+		Application.OpenURL("http://evvario.example");
+	}
+}

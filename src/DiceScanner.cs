@@ -909,10 +909,10 @@ public class DiceScanner
             }
             else if (curToken == Token.Minus && nextToken == Token.Minus)
             {
-                // Every pair of signs is written as a single '+', the second sign is then
-                // processed on its own, and SolveMult and SolveAdd read "+-" as adding a negative
+                // The first sign of a pair is written as it is and the second is then processed
+                // on its own, so SolveMult and SolveAdd read "--2" as subtracting a negative
                 // number.
-                innerValue += "+";
+                innerValue += curChar;
                 if (nextToken2 != Token.Number)
                 {
                     ErrorCode = (int)ParseErrorCode.InvalidExpression;
@@ -938,7 +938,7 @@ public class DiceScanner
             }
             else if (curToken == Token.Minus && nextToken == Token.Plus)
             {
-                innerValue += "+";
+                innerValue += curChar;
                 if (nextToken2 != Token.Number)
                 {
                     ErrorCode = (int)ParseErrorCode.InvalidExpression;

@@ -34,6 +34,18 @@ public class DiceScannerTests
 	}
 
 	[Fact]
+	public void SignPairsMeanWhatArithmeticSays()
+	{
+		Assert.Equal(5, Roll("3--2").FinalResult);
+		Assert.Equal(1, Roll("3-+2").FinalResult);
+		Assert.Equal(1, Roll("3+-2").FinalResult);
+		Assert.Equal(5, Roll("3++2").FinalResult);
+		Assert.Equal(12, Roll("(4--2)*2").FinalResult);
+		var dice = Roll("2d6--1");
+		Assert.Equal(Dice(dice)[0].Sum() + 1, dice.FinalResult);
+	}
+
+	[Fact]
 	public void DiceCountsAndRanges()
 	{
 		for (int i = 0; i < 50; i++)

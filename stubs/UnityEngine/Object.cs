@@ -31,6 +31,8 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return base.GetHashCode(); }
 
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
 		public static void Destroy(Object obj) { Engine.destroyQueue.Add(obj); }
 
 		public static void DestroyImmediate(Object obj)
@@ -161,6 +163,8 @@ namespace UnityEngine
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
+
+		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
 		internal IEnumerable<GameObject> Tree(bool includeInactive)
 		{

@@ -1,0 +1,6 @@
+public static class DemoScene
+{
+	public static void Build()
+	{
+	}
+}

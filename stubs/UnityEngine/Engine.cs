@@ -60,7 +60,7 @@ namespace UnityEngine
 
 		public static void PressGui(string caption) { guiPressed = caption; }
 
-		public static bool Busy { get { return coroutines.Count > 0; } }
+		public static bool Busy { get { return coroutines.Count > 0 || keysHeld.Count > 0; } }
 
 		public static void Frame()
 		{

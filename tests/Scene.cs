@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Starts a scene of the player with a data folder of its own, and reads what the screen shows.
-public abstract class Scene
+public abstract class Scene : IDisposable
 {
 	protected readonly string folder = Path.Combine(Path.GetTempPath(), "dicecalc-" + Guid.NewGuid());
 
@@ -15,6 +15,12 @@ public abstract class Scene
 	{
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
 		Player.Start(scene);
+	}
+
+	public void Dispose()
+	{
+		if (Directory.Exists(folder))
+			Directory.Delete(folder, true);
 	}
 
 	protected void Do(params string[] commands)

@@ -181,7 +181,7 @@ public class MainSceneTests : Scene
 		// What another player sends when sharing a profile.
 		string profile = "{\"Name\":\"Rogue\",\"Formulas\":[]}";
 		string message = Newtonsoft.Json.JsonConvert.SerializeObject(new RollMessage { messageType = RollMessageType.ShareProfile, userName = "Cy", result = profile });
-		RollHistory.SP.OnReceiveRollMessage(message, null);
+		GameObject.Find("History").GetPhotonView().RPC("OnReceiveRollMessage", PhotonTargets.All, message);
 		Assert.Contains("[0080FF]Cy has shared a profile.", History());
 		Assert.Contains("Rogue", Saved());
 	}
@@ -219,7 +219,7 @@ public class MainSceneTests : Scene
 		Assert.Equal(new Vector3(0, -1000, 0), calculator.transform.localPosition);
 		Assert.False(Active("Calculator"));
 
-		pelsara_PanelManager.ShowScreen("MainScreen", "all", false, false, false, false);
+		Player.Find("ChooseProfileDialog/Close").SendMessage("OnClick");
 		Engine.Frame();
 		Engine.Frame();
 		Assert.True(Active("Calculator"));

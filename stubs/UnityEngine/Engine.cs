@@ -32,7 +32,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.kept).ToList())
 				Object.DestroyImmediate(go);
-			coroutines.RemoveAll(c => c.owner == null);
 			scenes[name]();
 		}
 

@@ -239,11 +239,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-
-		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 	}

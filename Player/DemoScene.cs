@@ -18,8 +18,8 @@ public static class DemoScene
 		pointer.AddComponent<PointedAtGameObjectInfo>();
 		pointer.AddComponent<ServerTime>();
 
-		OnClickLoadSomething load = MainScene.Button<OnClickLoadSomething>("LoadMain", null, "Load Main").GetComponent<OnClickLoadSomething>();
-		load.ResourceToLoad = "Main";
+		OnClickLoadSomething load = MainScene.Button<OnClickLoadSomething>("LoadDemo", null, "Load Demo").GetComponent<OnClickLoadSomething>();
+		load.ResourceToLoad = "Demo";
 		OnClickLoadSomething web = MainScene.Button<OnClickLoadSomething>("OpenSite", null, "Open site").GetComponent<OnClickLoadSomething>();
 		web.ResourceTypeToLoad = OnClickLoadSomething.ResourceTypeOption.Web;
 		web.ResourceToLoad = "http://evvario.example";

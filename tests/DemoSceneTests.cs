@@ -56,10 +56,12 @@ public class DemoSceneTests : Scene
 	{
 		Do("click OpenSite");
 		Assert.Contains("OpenURL: http://evvario.example", Engine.Log);
-		Do("click LoadMain");
-		Assert.True(Active("Keeper"));
-		Assert.False(Active("Spawn"));
-		Assert.NotNull(Object.FindObjectOfType<FormulaInput>());
+		Do("click Spawn", "click LoadDemo");
+		Assert.False(Active("Cube(Clone)"));
+		Assert.NotNull(Player.Find("/Keeper:2"));
+		Do("click ShowQueued");
+		Assert.Equal(new Vector3(0, 0, 0), Position("PanelA"));
+		Assert.Equal(new Vector3(300, 0, 0), Position("PanelB"));
 	}
 
 	[Fact]

@@ -33,7 +33,6 @@ public class PhotonPlayer
 
 public class PhotonMessageInfo
 {
-	public PhotonPlayer sender;
 }
 
 public class RoomOptions
@@ -184,7 +183,7 @@ public class PhotonView : MonoBehaviour
 				continue;
 			var args = parameters.ToList();
 			if (m.GetParameters().Length == args.Count + 1)
-				args.Add(new PhotonMessageInfo { sender = PhotonNetwork.player });
+				args.Add(new PhotonMessageInfo());
 			try
 			{
 				m.Invoke(b, args.ToArray());

@@ -904,27 +904,13 @@ public class DiceScanner
                 }
                 else
                 {
-                    index = previousIndex;
+                    index = nextIndex;
                 }
             }
             else if (curToken == Token.Minus && nextToken == Token.Minus)
             {
-                // The first sign of a pair is written as it is and the second is then processed
-                // on its own, so SolveMult and SolveAdd read "--2" as subtracting a negative
-                // number.
-                innerValue += curChar;
-                if (nextToken2 != Token.Number)
-                {
-                    ErrorCode = (int)ParseErrorCode.InvalidExpression;
-                    return -1;
-                }
-                else
-                {
-                    index = previousIndex;
-                }
-            }
-            else if (curToken == Token.Plus && nextToken == Token.Minus)
-            {
+                // A pair of signs is written as the one sign it stands for and the second sign is
+                // skipped, so "--2" is read as "+2", also at the start or after '*' and '/'.
                 innerValue += "+";
                 if (nextToken2 != Token.Number)
                 {
@@ -933,7 +919,20 @@ public class DiceScanner
                 }
                 else
                 {
-                    index = previousIndex;
+                    index = nextIndex;
+                }
+            }
+            else if (curToken == Token.Plus && nextToken == Token.Minus)
+            {
+                innerValue += "-";
+                if (nextToken2 != Token.Number)
+                {
+                    ErrorCode = (int)ParseErrorCode.InvalidExpression;
+                    return -1;
+                }
+                else
+                {
+                    index = nextIndex;
                 }
             }
             else if (curToken == Token.Minus && nextToken == Token.Plus)
@@ -946,7 +945,7 @@ public class DiceScanner
                 }
                 else
                 {
-                    index = previousIndex;
+                    index = nextIndex;
                 }
             }
             else
@@ -1092,7 +1091,8 @@ public class DiceScanner
 
         TokenResponse response = NextToken(diceNotation, index);
         index = response.Index;
-        while (response.Token != Token.None)
+        // An unknown character gives Token.None before the end, and is rejected below.
+        while (response.Token != Token.None || index < diceNotation.Length)
         {
             if (response.Token == Token.Number ||
                     response.Token == Token.Decimal ||

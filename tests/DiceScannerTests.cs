@@ -41,6 +41,8 @@ public class DiceScannerTests
 		Assert.Equal(1, Roll("3+-2").FinalResult);
 		Assert.Equal(5, Roll("3++2").FinalResult);
 		Assert.Equal(12, Roll("(4--2)*2").FinalResult);
+		Assert.Equal(7, Roll("5-(1-3)").FinalResult);
+		Assert.Equal(2, Roll("-(1-3)").FinalResult);
 		var dice = Roll("2d6--1");
 		Assert.Equal(Dice(dice)[0].Sum() + 1, dice.FinalResult);
 	}
@@ -95,7 +97,7 @@ public class DiceScannerTests
 	[InlineData("1+2)", 7)]
 	[InlineData("2+", 4)]
 	[InlineData("5/0", 9)]
-	[InlineData("2+a", 4)]
+	[InlineData("2+a", 8)]
 	[InlineData("2z", 8)]
 	[InlineData("*2", 8)]
 	public void ErrorCodes(string formula, int code)

@@ -57,7 +57,14 @@ public class FormulaListManager : MonoBehaviour
 		StreamReader sr = new StreamReader(Path.Combine(Application.persistentDataPath, filename));
 		string json = sr.ReadToEnd();
 		sr.Close();
-		Profiles = JsonConvert.DeserializeObject<List<FormulaProfile>>(json);
+		try
+		{
+			Profiles = JsonConvert.DeserializeObject<List<FormulaProfile>>(json);
+		}
+		catch(JsonException)
+		{
+			Profiles = null;
+		}
 	}
 	
 	public void AddFormula(FormulaItem fi)
@@ -87,6 +94,15 @@ public class FormulaListManager : MonoBehaviour
 			{
 				Debug.Log("Removing profile " + Profiles[i].Name);
 				Profiles.RemoveAt(i);
+				// currentProfile follows its profile; a replaced current profile stays current.
+				if(currentProfile > i)
+				{
+					currentProfile--;
+				}
+				else if(currentProfile == i)
+				{
+					currentProfile = Profiles.Count;
+				}
 				break;
 			}
 		}

@@ -141,6 +141,10 @@ public class MainSceneTests : Scene
 		Player.Start("Main");
 		Assert.Equal("Stat Roll", Text("MemoryRow/Name"));
 		Assert.Contains("Error: Problems loading formulas.  Building a default profile.", Engine.Log);
+
+		File.WriteAllText(Path.Combine(folder, "Formulas.txt"), "[{\"Name\":");
+		Player.Start("Main");
+		Assert.Equal("Stat Roll", Text("MemoryRow/Name"));
 	}
 
 	[Fact]

@@ -74,7 +74,7 @@ public class pelsara_PanelManager : MonoBehaviour
 	
 	/// <summary>
 	/// Every manager refreshes its screen list, and this one destroys itself when more than one
-	/// exists. With two managers, both run this check and both can remove themselves.
+	/// exists and it is not the instance, so one manager always remains.
 	/// </summary>
 	private void CheckForOtherInstances()
 	{
@@ -83,7 +83,7 @@ public class pelsara_PanelManager : MonoBehaviour
 		{
 			iPManagers[i].FindScreens();
 		}
-		if(iPManagers.Length > 1)
+		if(iPManagers.Length > 1 && instance != this)
 		{
 			Destroy(gameObject);
 		}
@@ -450,10 +450,11 @@ public class pelsara_PanelManager : MonoBehaviour
 					if(!MovingScreen.m_Show)
 					{
 						// The fraction is measured from the off pose, so a hide starts at its
-						// complement. For example, a panel 30% of the way to its off pose starts
-						// the hide at 0.7.
+						// complement. For example, a panel 30% of the way from its off pose starts
+						// the hide at 0.7 of its duration.
 						MovingScreen.m_CurrDuration = 1-MovingScreen.m_CurrDuration;
 					}
+					MovingScreen.m_CurrDuration *= MovingScreen.m_Duration;
 				}
 				else
 				{
@@ -587,8 +588,6 @@ public class pelsara_PanelManager : MonoBehaviour
 				{
 					if(m_MovingScreens[i].m_CurrDuration < m_MovingScreens[i].m_Duration)
 					{				
-						// m_CurrDuration is treated as seconds here, while CalcCurrDuration gives
-						// a 0 to 1 fraction. The two match only when the duration is 1.
 						mPanel.m_Panel.cachedTransform.localPosition = Vector3.Lerp(vPosOffScreen,vPosOnScreen,mPanel.m_MoveCurve.Evaluate(m_MovingScreens[i].m_CurrDuration / m_MovingScreens[i].m_Duration));
 						mPanel.m_Panel.cachedTransform.localRotation = Quaternion.Lerp(qRotOffScreen,qRotOnScreen,mPanel.m_MoveCurve.Evaluate(m_MovingScreens[i].m_CurrDuration / m_MovingScreens[i].m_Duration));
 						mPanel.m_Panel.alpha = Mathf.Lerp(fAlphaOff,fAlphaOn,mPanel.m_MoveCurve.Evaluate(m_MovingScreens[i].m_CurrDuration / m_MovingScreens[i].m_Duration));
@@ -752,7 +751,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			{
 				// Measures distance from the off pose along this axis, divided by the full span.
 				// For example, off x=0, on x=100 and current x=25 gives 0.25.
-				checkVal = Mathf.Abs((vCurr.x/vDirection.x)/(PosOff.x-PosOn.x));
+				checkVal = Mathf.Abs(vCurr.x/(PosOff.x-PosOn.x));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -760,7 +759,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			}
 			if(vDirection.y != 0 && vCurr.y != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.y/vDirection.y)/(PosOff.y-PosOn.y));
+				checkVal = Mathf.Abs(vCurr.y/(PosOff.y-PosOn.y));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -768,7 +767,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			}
 			if(vDirection.z != 0 && vCurr.z != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.z/vDirection.z)/(PosOff.z-PosOn.z));
+				checkVal = Mathf.Abs(vCurr.z/(PosOff.z-PosOn.z));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -783,7 +782,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			
 			if(vDirection.x != 0 && vCurr.x != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.x/vDirection.x)/(RotOff.x-RotOn.x));
+				checkVal = Mathf.Abs(vCurr.x/(RotOff.x-RotOn.x));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -791,7 +790,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			}
 			if(vDirection.y != 0 && vCurr.y != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.y/vDirection.y)/(RotOff.y-RotOn.y));
+				checkVal = Mathf.Abs(vCurr.y/(RotOff.y-RotOn.y));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -799,7 +798,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			}
 			if(vDirection.z != 0 && vCurr.z != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.z/vDirection.z)/(RotOff.z-RotOn.z));
+				checkVal = Mathf.Abs(vCurr.z/(RotOff.z-RotOn.z));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -814,7 +813,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			
 			if(vDirection.x != 0 && vCurr.x != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.x/vDirection.x)/(ScaleOff.x-ScaleOn.x));
+				checkVal = Mathf.Abs(vCurr.x/(ScaleOff.x-ScaleOn.x));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -822,7 +821,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			}
 			if(vDirection.y != 0 && vCurr.y != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.y/vDirection.y)/(ScaleOff.y-ScaleOn.y));
+				checkVal = Mathf.Abs(vCurr.y/(ScaleOff.y-ScaleOn.y));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	
@@ -830,7 +829,7 @@ public class pelsara_PanelManager : MonoBehaviour
 			}
 			if(vDirection.z != 0 && vCurr.z != 0)
 			{
-				checkVal = Mathf.Abs((vCurr.z/vDirection.z)/(ScaleOff.z-ScaleOn.z));
+				checkVal = Mathf.Abs(vCurr.z/(ScaleOff.z-ScaleOn.z));
 				if(checkVal > retVal)
 				{
 					retVal = checkVal;	

@@ -94,21 +94,39 @@ public class DemoSceneTests : Scene
 		Assert.Equal(new Vector3(0, 0, 0), Position("PanelB"));
 	}
 
-	[Fact]
-	public void ToggleWhileMovingTurnsBackFromWhereThePanelIs()
+	[Theory]
+	[InlineData(1, 0)]
+	[InlineData(2, -500)]
+	public void ToggleWhileMovingTurnsBackFromWhereThePanelIs(float duration, float offX)
 	{
+		pelsara_Panel panel = pelsara_PanelManager.GetPanel("DemoScreen", "PanelA");
+		panel.m_Duration = duration;
+		panel.m_PositionOffScreen = new Vector3(offX, -1000, 0);
 		Player.Find("TogglePanelA").SendMessage("OnClick");
 		Engine.Frame();
 		Engine.Frame();
 		Engine.Frame();
-		float y = Position("PanelA").y;
-		Assert.InRange(y, -950, -50);
+		Vector3 at = Position("PanelA");
+		Assert.InRange(at.y, -950, -50);
 		Player.Find("TogglePanelA").SendMessage("OnClick");
 		Engine.Frame();
-		Assert.Equal(y, Position("PanelA").y, 2);
+		Assert.Equal(at.x, Position("PanelA").x, 2);
+		Assert.Equal(at.y, Position("PanelA").y, 2);
 		Player.Do("show");
 		Assert.False(Active("PanelA"));
-		Assert.False(pelsara_PanelManager.GetPanel("DemoScreen", "PanelA").m_Shown);
+		Assert.False(panel.m_Shown);
+	}
+
+	[Fact]
+	public void TwoManagersInASceneLeaveOneForTheMenus()
+	{
+		Engine.Reset();
+		Engine.LoadScene("Demo");
+		new GameObject("PanelManager").AddComponent<pelsara_PanelManager>();
+		Engine.Frame();
+		Assert.Single(Resources.FindObjectsOfTypeAll(typeof(pelsara_PanelManager)));
+		Do("click ShowQueued");
+		Assert.Equal(new Vector3(300, 0, 0), Position("PanelB"));
 	}
 
 	[Fact]

@@ -68,6 +68,7 @@ public class RollHistory : Photon.MonoBehaviour {
 		}
 		else
 		{
+			connectionStatus.text = PhotonNetwork.connectionStateDetailed.ToString();
 			connectButton.text = "Connect";
 		}
 	}

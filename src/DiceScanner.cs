@@ -122,8 +122,8 @@ public class DiceScanner
             case '.':
                 return new TokenResponse(Token.Decimal, index, chCurrent);
             default:
-                // The index is not advanced, so an unknown character stops every scanning loop at
-                // that point.
+                // The index is not advanced, so an unknown character stops scanning at that point,
+                // where Parse rejects the formula.
                 index--;
                 return new TokenResponse(Token.None, index, (char)0);
         }

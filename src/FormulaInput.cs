@@ -54,12 +54,10 @@ public class FormulaInput : MonoBehaviour
 	}
     public void OnAllClear()
     {
-        var t1 = (UILabel)gameObject.GetComponentInChildren(typeof (UILabel));
-        t1.text = string.Empty;
+        gameObject.GetComponentInChildren<UILabel>().text = string.Empty;
         justCalculated = false;
         lblRoll.text = "=";
-        var go = transform.FindChild("Name").GetComponent<UILabel>();
-        go.text = string.Empty;
+        transform.FindChild("Name").GetComponent<UILabel>().text = string.Empty;
     }
     /// <summary>
     /// The first input after a roll replaces the whole formula.
@@ -71,19 +69,14 @@ public class FormulaInput : MonoBehaviour
             SetFormula("Manual" , text);
             return;
         }
-        var go = transform.FindChild("Name").GetComponent<UILabel>();
-        go.text = "Manual";
-        var t1 = (UILabel)gameObject.GetComponentInChildren(typeof(UILabel));
-        t1.text += text;
+        transform.FindChild("Name").GetComponent<UILabel>().text = "Manual";
+        gameObject.GetComponentInChildren<UILabel>().text += text;
     }
     public void SetFormula(string source, string text)
     {
-        var t3 = transform.FindChild("lblFormula").GetComponent<UILabel>();
-        t3.text = text;
-        var t2 = transform.FindChild("Name").GetComponent<UILabel>();
-        t2.text = source;
-        var t1 = (UIInput)gameObject.GetComponentInChildren(typeof(UIInput));
-        t1.value = text;
+        transform.FindChild("lblFormula").GetComponent<UILabel>().text = text;
+        transform.FindChild("Name").GetComponent<UILabel>().text = source;
+        gameObject.GetComponentInChildren<UIInput>().value = text;
         lblResult.text = string.Empty;
         lblTotal.text = string.Empty;
         lblRoll.text = "=";
@@ -116,9 +109,9 @@ public class FormulaInput : MonoBehaviour
         lblTotal.text = dice.FinalResult.ToString();
         justCalculated = true;
         lblRoll.text = "Roll Again";
-        var t2 = transform.FindChild("Name").GetComponent<UILabel>();
-        lblResult.text = t2.text + "\n" + output;
-        RollHistory.SP.Add("Local", t2.text, lblFormula.text, lblTotal.text, output);
+        var lblName = transform.FindChild("Name").GetComponent<UILabel>();
+        lblResult.text = lblName.text + "\n" + output;
+        RollHistory.SP.Add("Local", lblName.text, lblFormula.text, lblTotal.text, output);
     }
 
     

@@ -178,11 +178,6 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return Tree(false).SelectMany(g => g.components).OfType<T>().FirstOrDefault(); }
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return Tree(false).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return Tree(includeInactive).SelectMany(g => g.components).OfType<T>().ToArray();

@@ -13,15 +13,15 @@ public class MemoryAddHandler : MonoBehaviour {
 		if(ui.text == string.Empty)
 		{
 			pelsara_PanelManager.ShowScreen("MemoryManagementScreen", "ErrorDialog",false,false,false,false);
-			DialogHandler asup = Object.FindObjectOfType<DialogHandler>();
-			asup.SetMessage("Ooops! You need to have a formula first.");
+			DialogHandler errorDialog = Object.FindObjectOfType<DialogHandler>();
+			errorDialog.SetMessage("Ooops! You need to have a formula first.");
 			return;
 		}
 		else
 		{
 			pelsara_PanelManager.ShowScreen("MemoryManagementScreen", "AddDialog",false,false,false,false);
-			FormulaAddDialog asup = Object.FindObjectOfType<FormulaAddDialog>();
-			asup.SetFormula(ui.text);
+			FormulaAddDialog addDialog = Object.FindObjectOfType<FormulaAddDialog>();
+			addDialog.SetFormula(ui.text);
 		}
 	}
 }

@@ -13,9 +13,9 @@ public class MemoryPanel : MonoBehaviour {
 
 	public void RefreshGrid() {
 		FormulaListManager fm = Object.FindObjectOfType<FormulaListManager>();
-		UIGrid ui = gameObject.GetComponentInChildren<UIGrid>();
+		UIGrid grid = gameObject.GetComponentInChildren<UIGrid>();
 		
-		Transform t = ui.transform;
+		Transform t = grid.transform;
 		
 		int c = t.childCount;
 		bool fAlreadyBuilt = false;
@@ -43,15 +43,15 @@ public class MemoryPanel : MonoBehaviour {
 			GameObject go;
 			if(fAlreadyBuilt)
 			{
-				go = ui.GetChild(index).gameObject;
+				go = grid.GetChild(index).gameObject;
 			}
 			else
 			{
-				go = NGUITools.AddChild (ui.gameObject, fm.prefab);
+				go = NGUITools.AddChild (grid.gameObject, fm.prefab);
 			}
 			
-			MemoryRollHandler mp = go.transform.GetComponentInChildren<MemoryRollHandler>();
-			mp.SetFormula(fi);
+			MemoryRollHandler rollHandler = go.transform.GetComponentInChildren<MemoryRollHandler>();
+			rollHandler.SetFormula(fi);
 			
 			go.transform.FindChild("Name").GetComponent<UILabel>().text = fi.Name;
 			go.transform.FindChild("Desc").GetComponent<UILabel>().text = fi.Desc;
@@ -61,7 +61,7 @@ public class MemoryPanel : MonoBehaviour {
 			index++;
 			
 		}
-		ui.Reposition();
+		grid.Reposition();
 		
 	}
 

@@ -15,8 +15,8 @@ public class MemoryRollHandler : MonoBehaviour {
 	}
 	
 	public	void OnClick() {
-		FormulaInput fi = Object.FindObjectOfType<FormulaInput>();
-		fi.SetFormula(formula.Name, formula.Formula);
-		fi.OnCalculate();
+		FormulaInput input = Object.FindObjectOfType<FormulaInput>();
+		input.SetFormula(formula.Name, formula.Formula);
+		input.OnCalculate();
 	}
 }

@@ -10,12 +10,12 @@ public class ShareProfileHandler : MonoBehaviour {
 	{
 		Debug.Log("Share Profile clicked");
 		UILabel ui = transform.parent.gameObject.GetComponentInChildren<UILabel>();
-		FormulaListManager mp = Object.FindObjectOfType<FormulaListManager>();
-		for(int i=0;i<mp.Profiles.Count;i++)
+		FormulaListManager fm = Object.FindObjectOfType<FormulaListManager>();
+		for(int i=0;i<fm.Profiles.Count;i++)
 		{
-			if(mp.Profiles[i].Name == ui.text)
+			if(fm.Profiles[i].Name == ui.text)
 			{
-				RollHistory.SP.ShareProflie(mp.Profiles[i].Name, mp.Profiles[i]);
+				RollHistory.SP.ShareProflie(fm.Profiles[i].Name, fm.Profiles[i]);
 				break;
 			}
 		}

@@ -208,7 +208,7 @@ public class DiceScanner
                         Output.Append(",");
                 }
                 // Example: "3d6:(2,5,4)=11".
-                Output.Append((string.Format(")={0}", tempValue))); 
+                Output.Append(string.Format(")={0}", tempValue)); 
                 Output.Append("\n");
                 return tempValue;
             case Token.Plus:
@@ -304,12 +304,12 @@ public class DiceScanner
             {
                 operandRight += prevChar;
             }
-            else if (prevToken == Token.Percent && autoOperand != 0 && operandRight == string.Empty)
+            else if (prevToken == Token.Percent && autoOperand != Token.None && operandRight == string.Empty)
             {
                 // "d%" means a 100-sided die.
                 operandRight += "100";
             }
-            else if (prevToken == Token.Fudge && autoOperand != 0 && operandRight == string.Empty)
+            else if (prevToken == Token.Fudge && autoOperand != Token.None && operandRight == string.Empty)
             {
                 // "dF" becomes a side count of 0, which DoOperation treats as fudge dice.
                 operandRight += "0";

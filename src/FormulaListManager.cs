@@ -18,9 +18,7 @@ public class FormulaListManager : MonoBehaviour
 	void Start ()
 	{
 		Debug.Log("Checking for :" + Path.Combine(Application.persistentDataPath, filename));
-		bool fExists = false;
-		fExists = File.Exists(Path.Combine(Application.persistentDataPath, filename));
-		if(fExists)
+		if(File.Exists(Path.Combine(Application.persistentDataPath, filename)))
 		{
 			Debug.Log("Loading Profiles...");
 			LoadAllFormulas();

@@ -55,8 +55,7 @@ public class RollHistory : Photon.MonoBehaviour {
 	{
 		if(PhotonNetwork.connected)
 		{
-			string str = PhotonNetwork.connectionStateDetailed.ToString();
-			connectionStatus.text = str;
+			connectionStatus.text = PhotonNetwork.connectionStateDetailed.ToString();
 			if(PhotonNetwork.inRoom)
 			{
 				connectButton.text = "Leave table";

@@ -76,7 +76,7 @@ public class ChooseProfileDialog : MonoBehaviour {
 			if (mFormulaList.Profiles[i].Name == name)
 			{
 				GoogleUniversalAnalytics.Instance.sendEventHit("ChooseProfileDialog", "ShareProfile", null, -1);
-				RollHistory.SP.ShareProflie(mFormulaList.Profiles[i].Name, mFormulaList.Profiles[i]);
+				RollHistory.SP.ShareProfile(mFormulaList.Profiles[i].Name, mFormulaList.Profiles[i]);
 				break;
 			}
 		}

@@ -90,7 +90,7 @@ public class RollHistory : Photon.MonoBehaviour {
 	}
 
 	//Share whatever profile the user had selected
-	public void ShareProflie(string profileName, FormulaProfile fp)
+	public void ShareProfile(string profileName, FormulaProfile fp)
 	{
 		//Make sure user is at a table first!
 		if(PhotonNetwork.inRoom)

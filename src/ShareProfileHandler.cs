@@ -15,7 +15,7 @@ public class ShareProfileHandler : MonoBehaviour {
 		{
 			if(fm.Profiles[i].Name == ui.text)
 			{
-				RollHistory.SP.ShareProflie(fm.Profiles[i].Name, fm.Profiles[i]);
+				RollHistory.SP.ShareProfile(fm.Profiles[i].Name, fm.Profiles[i]);
 				break;
 			}
 		}
